@@ -69,8 +69,7 @@ public class KeypadController : MonoBehaviour
         
         if (currentPin == correctPin)
         {
-            // This always sets serverRoomUnlocked, whatever flagName holds.
-            getGSC().setBoolState("serverRoomUnlocked", true);
+            getGSC().setBoolState(flagName, true);
             setText("UNL");
         }
         else
