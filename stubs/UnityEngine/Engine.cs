@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         /// <summary>The fixed frame step, exact in binary so that waits end on whole frames.</summary>
         public const float deltaTime = 1f / 64;
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
         public static IReadOnlyList<GameObject> allObjects => objects;
 
         internal static List<GameObject> objects = new List<GameObject>();
@@ -143,16 +143,18 @@ namespace UnityEngine
         }
 
         /// <summary>As the engine does, an exception in a script is logged and the frame goes on.</summary>
-        static void guard(Action action)
+        static bool guard(Action action)
         {
             try
             {
                 action();
+                return true;
             }
             catch (Exception e)
             {
                 Exception cause = e is TargetInvocationException ? e.InnerException : e;
                 Console.Error.WriteLine($"{cause.GetType().Name}: {cause.Message}");
+                return false;
             }
         }
 
@@ -173,7 +175,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs a coroutine to its next yield; a yielded IEnumerator runs inside it.</summary>
+        /// <summary>Runs a coroutine to its next yield; a yielded IEnumerator runs inside it. An exception ends it.</summary>
         static void step(Coroutine coroutine)
         {
             coroutine.frame = frameCount;
@@ -182,7 +184,10 @@ namespace UnityEngine
             {
                 IEnumerator top = coroutine.stack.Peek();
                 bool moved = false;
-                guard(() => moved = top.MoveNext());
+                if (!guard(() => moved = top.MoveNext()))
+                {
+                    break;
+                }
                 if (!moved)
                 {
                     coroutine.stack.Pop();

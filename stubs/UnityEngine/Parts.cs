@@ -28,7 +28,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float pitch = 1;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot;
