@@ -175,6 +175,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void stopCoroutines(MonoBehaviour owner) => coroutines.ForEach(c => c.done |= c.owner == owner);
+
         /// <summary>Runs a coroutine to its next yield; a yielded IEnumerator runs inside it. An exception ends it.</summary>
         static void step(Coroutine coroutine)
         {
@@ -217,6 +219,9 @@ namespace UnityEngine
 
         internal static void invoke(MonoBehaviour owner, string methodName, float delay) =>
             invokes.Add((owner, methodName, Time.time + delay));
+
+        internal static void cancelInvoke(MonoBehaviour owner, string methodName) =>
+            invokes.RemoveAll(call => call.owner == owner && call.method == methodName);
 
         internal static void destroyLater(Object target, float delay) => destroys.Add((target, Time.time + delay));
 

@@ -147,6 +147,8 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.startCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.stopCoroutine(routine);
         public void Invoke(string methodName, float time) => Engine.invoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => Engine.cancelInvoke(this, methodName);
+        public void StopAllCoroutines() => Engine.stopCoroutines(this);
     }
 
     public class Transform : Component
@@ -154,8 +156,13 @@ namespace UnityEngine
         public Transform parent { get; private set; }
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
-        /// <summary>Stored as given, not normalised.</summary>
-        public Quaternion localRotation = Quaternion.identity;
+        Quaternion unitRotation = Quaternion.identity;
+        /// <summary>Kept as a unit quaternion, as the engine keeps it.</summary>
+        public Quaternion localRotation
+        {
+            get => unitRotation;
+            set { value.Normalize(); unitRotation = value; }
+        }
 
         public Vector3 position
         {
