@@ -24,7 +24,9 @@ public class DogController : MonoBehaviour
         if (!getGSC().getBoolState("dogPacified"))
         {
             animator.SetBool("pacified", false);
-            // Starts the bark loop; bark schedules itself again until the dog is pacified.
+            // Starts the bark loop, in place of one left from an earlier enable; bark schedules
+            // itself again until the dog is pacified.
+            CancelInvoke(nameof(bark));
             Invoke(nameof(bark), 1);
         }
         else
@@ -59,11 +61,13 @@ public class DogController : MonoBehaviour
     {
         Vector3 relative = (target - transform.position).normalized;
         Quaternion targetRotation = Quaternion.LookRotation(relative);
-        // Zeroing x and z keeps only the yaw, so the dog turns without tilting.
+        // Zeroing x and z keeps only the yaw, so the dog turns without tilting; normalising makes
+        // it a rotation again.
         targetRotation.x = 0;
         targetRotation.z = 0;
-        // Stops only when the y component of the rotation matches exactly.
-        while (targetRotation.y != transform.rotation.y)
+        targetRotation.Normalize();
+        // Stops once the dog faces that way, whatever the sign of the quaternion.
+        while (Quaternion.Angle(targetRotation, transform.rotation) > 0.01f)
         {
             transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, rotateSpeed * Time.deltaTime);
             yield return null;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -214,7 +215,24 @@ public class JobTests
     public void dogBarksThenTakesTheSausageAndWalksToItsCorner()
     {
         newGame();
-        Assert.Equal("bark", part<Animator>("DogModel").trigger);
+        Animator dogModel = part<Animator>("DogModel");
+        Assert.Equal("bark", dogModel.trigger);
+        for (int i = 0; i < 10; i++)
+        {
+            find("Dog").SetActive(false);
+            find("Dog").SetActive(true);
+        }
+        float lastBark = 0, shortestGap = 3;
+        for (int frame = 0; frame < 64 * 4; frame++, Engine.runFrame())
+        {
+            if (dogModel.trigger != null)
+            {
+                shortestGap = Math.Min(shortestGap, Time.time - lastBark);
+                (lastBark, dogModel.trigger) = (Time.time, null);
+            }
+        }
+        Assert.True(shortestGap >= 0.25f, "barks " + shortestGap + " s apart");
+        find("DogPacifiedPosition").transform.position += new Vector3(0, 0.5f, 0);
         Assert.Contains("prompt \"\"", run("face DogInteractor"));
         run("call GameStateController addInventoryItem sausage");
         Assert.Contains("prompt \"Give Sausage\"", run("face DogInteractor"));
@@ -223,7 +241,7 @@ public class JobTests
         Assert.False(state.hasInventoryItem("sausage"));
         Assert.True(shown("Sausage"));
         Assert.True(Vector3.Distance(find("Dog").transform.position, find("DogPacifiedPosition").transform.position) <= 0.1f);
-        Assert.True(part<Animator>("DogModel").bools["pacified"]);
+        Assert.True(dogModel.bools["pacified"]);
     }
 
     [Fact]
