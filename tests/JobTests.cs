@@ -47,6 +47,10 @@ public class JobTests
         Assert.Contains("yaw 30", run("mouse 10 0"));
         run("mouse 0 100");
         Assert.Equal(Quaternion.Euler(-45, 0, 0).x, part<Camera>("PlayerCamera").transform.localRotation.x, 4);
+        run("hold W+I 0.5");
+        Assert.False(part<AudioSource>("Player").isPlaying);
+        run("wait 0.01");
+        Assert.False(part<AudioSource>("Player").isPlaying);
     }
 
     [Fact]
