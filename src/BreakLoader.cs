@@ -12,8 +12,9 @@ public class BreakLoader : LoadController
 
     public override void load()
     {
-        // Children are switched on again at once, which also reactivates any that an earlier
-        // unload hid.
+        // A hide still pending from an earlier unload is stopped, and children are switched on
+        // again at once, which also reactivates any that an earlier unload hid.
+        StopAllCoroutines();
         setChildrenActiveInactive(true);
 
         bool powerEnabled = getGSC().getBoolState("breakPowerEnabled");
@@ -28,8 +29,7 @@ public class BreakLoader : LoadController
 
     public override void unload()
     {
-        // Hiding is delayed by 1.5 seconds. A load in that window does not stop the pending
-        // coroutine, so it may still hide the room afterwards.
+        // Hiding is delayed by 1.5 seconds; a load in that window stops it.
         StartCoroutine(delaySetChildrenActiveInactive(false, 1.5f));
     }
 

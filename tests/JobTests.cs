@@ -173,6 +173,11 @@ public class JobTests
         Assert.True(shown("LightFixture"));
         run("wait 0.2");
         Assert.False(shown("LightFixture"));
+        room.unload();
+        run("wait 0.5");
+        room.load();
+        run("wait 1.5");
+        Assert.True(shown("LightFixture"));
     }
 
     [Fact]
