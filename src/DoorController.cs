@@ -115,9 +115,11 @@ public class DoorController : MonoBehaviour
             {
                 // do the rotation
                 targetRotation = Quaternion.LookRotation(lookAt - player.transform.position);
-                // Only the yaw is kept, so the player never pitches or rolls.
+                // Only the yaw is kept, so the player never pitches or rolls; normalised so that its
+                // y can match the player's.
                 targetRotation.x = 0;
                 targetRotation.z = 0;
+                targetRotation.Normalize();
                 float speed = 50f;
                 player.transform.rotation = Quaternion.RotateTowards(player.transform.rotation, targetRotation, speed * Time.deltaTime);
             }

@@ -118,10 +118,11 @@ public class ExitLevelController : Interactable
             {
                 // The target is recomputed each frame because the player keeps moving; x and z are
                 // zeroed so the player only turns around the vertical axis, as a rough yaw-only
-                // rotation.
+                // rotation, normalised so that its y can match the player's.
                 targetRotation = Quaternion.LookRotation(lookAt - player.transform.position);
                 targetRotation.x = 0f;
                 targetRotation.z = 0f;
+                targetRotation.Normalize();
                 // Turns at 50 degrees per second, so a half turn takes about 3.6 seconds.
                 player.transform.rotation = Quaternion.RotateTowards(player.transform.rotation, targetRotation, 50f * Time.deltaTime);
             }

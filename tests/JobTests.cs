@@ -96,8 +96,9 @@ public class JobTests
         Assert.Contains("prompt \"Locked\"", run("face DoorFront"));
         Assert.Contains("at (0.00, 0.00, 0.00)", run("press E", "wait 1"));
         run("call GameStateController addInventoryItem securityKeyRing");
+        find("BackDoorPos").transform.position += new Vector3(0, 3, 0);
         Assert.Contains("prompt \"Open Door\"", run("face DoorFront"));
-        run("press E", "wait 1");
+        Assert.Contains("yaw 29", run("press E", "wait 1"));
         Assert.True(player.isInCutscene);
         Assert.Equal("OpenDoor", part<Animator>("Door").playedState);
         run("wait 1.5");
@@ -106,7 +107,7 @@ public class JobTests
         Assert.Equal(find("FrontDoorPos").transform.position.x, player.transform.position.x);
         Assert.False(shown("LightFixture"));
         Assert.Contains("prompt \"Open Door\"", run("face DoorBack"));
-        run("press E", "wait 0.5");
+        run("press E", "wait 1");
         Assert.True(shown("LightFixture"));
         Assert.Equal(find("BackDoorPos").transform.position.x, player.transform.position.x);
     }
@@ -271,6 +272,7 @@ public class JobTests
     public void exitWalksThroughTheDoorAndRollsTheCredits()
     {
         newGame();
+        find("ExitStarePoint").transform.position += new Vector3(0, 1.6f, 0);
         Assert.Contains("prompt \"Leave\"", run("face Exit"));
         run("press E", "wait 1");
         Assert.Equal(find("ExitStandingPosition").transform.position.x, player.transform.position.x);
