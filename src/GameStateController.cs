@@ -237,8 +237,8 @@ public class GameStateController : MonoBehaviour
         player.GetComponent<FpsPlayerController>().isInCutscene = true;
         player.GetComponent<Animator>().enabled = true;
         player.GetComponent<CharacterController>().enabled = false;
-        // Sets the first child's rotation to an all-zero quaternion.
-        player.transform.GetChild(0).transform.rotation = new Quaternion(0,0,0,0);
+        // Resets the first child's rotation.
+        player.transform.GetChild(0).transform.rotation = Quaternion.identity;
         startMenu.SetActive(false);
         startDoor.GetComponent<Animator>().Play("OpenDoor", 0, 0f);
         yield return new WaitForSeconds(1f);

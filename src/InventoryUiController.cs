@@ -43,6 +43,7 @@ public class InventoryUiController : MonoBehaviour
                 nextItem.transform.localPosition = Vector3.zero;
                 Destroy(currentItem.gameObject);
                 currentItem = nextItem;
+                nextItem = null;
                 isRotating = false;
             }
 
