@@ -57,7 +57,8 @@ public class FpsPlayerController : MonoBehaviour
         moveDirection.y = movementDirectionY;
 
         // Footsteps only start outside a cutscene, once the body is grounded and moving faster than
-        // 1 unit per second; the pitch is varied by 0.85 to 1.15 so that repeated steps sound different.
+        // 1 unit per second; the pitch is varied by 0.85 to 1.15 so that repeated steps sound
+        // different.
         if (characterController.isGrounded && characterController.velocity.magnitude > 1f && !GetComponent<AudioSource>().isPlaying && !isInCutscene)
         {
             audioSource.pitch = UnityEngine.Random.Range(0.85f, 1.15f);
