@@ -29,12 +29,12 @@ public class InteractDoorBack : Interactable
         // Areas switch only when the door will actually open; to and from are both optional.
         if (hasRequiredThings && to)
         {
-            (to.GetComponent(typeof(LoadController)) as LoadController).load();
+            to.GetComponent<LoadController>().load();
         }
 
         if (hasRequiredThings && from)
         {
-            (from.GetComponent(typeof(LoadController)) as LoadController).unload();
+            from.GetComponent<LoadController>().unload();
         }
 
         // Returns the door coroutine instead of starting it; the caller runs it.

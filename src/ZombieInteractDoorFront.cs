@@ -24,12 +24,12 @@ public class ZombieInteractDoorFront : Interactable
         bool hasRequiredThings = CanOpenDoor();
         if (hasRequiredThings && to)
         {
-            (to.GetComponent(typeof(LoadController)) as LoadController).load();
+            to.GetComponent<LoadController>().load();
         }
 
         if (hasRequiredThings && from)
         {
-            (from.GetComponent(typeof(LoadController)) as LoadController).unload();
+            from.GetComponent<LoadController>().unload();
         }
 
         // Goes through the ZombieDoorController type so the hiding openDoorFromFront is the one

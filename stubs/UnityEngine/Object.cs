@@ -83,7 +83,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         /// <summary>In hierarchy order, this object first.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
