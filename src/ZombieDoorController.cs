@@ -24,7 +24,7 @@ public class ZombieDoorController : DoorController
     {
         bool hasRequiredItem = ((unlockInventoryItem.Length == 0) || getGSC().hasInventoryItem(unlockInventoryItem));
         bool hasRequiredState = ((unlockGamestate.Length == 0) || getGSC().getBoolState(unlockGamestate));
-        bool testAPowerEnabled = getGSC().GetComponent<GameStateController>().getBoolState("testAPowerEnabled");
+        bool testAPowerEnabled = getGSC().getBoolState("testAPowerEnabled");
         // The zombie branch is checked first; without test A power the door falls through to the
         // plain opening.
         if (!isOpen && hasRequiredItem && hasRequiredState && testAPowerEnabled)
