@@ -73,8 +73,7 @@ public class InventoryUiController : MonoBehaviour
         if (getGSC().currentInventory.Count > 0)
         {
             currentInventoryIndex = 0;
-            GameObject fetchedItemGameObject = generateItem(currentInventoryIndex);
-            currentItem = fetchedItemGameObject;
+            currentItem = generateItem(currentInventoryIndex);
         }
         else
         {
@@ -112,8 +111,7 @@ public class InventoryUiController : MonoBehaviour
             // Wraps around: going left from index 0 lands on the last item, and with 3 items index
             // 1 goes to 0 and 0 goes to 2.
             currentInventoryIndex = currentInventoryIndex > 0 ? currentInventoryIndex - 1 : maxIndex;
-            GameObject fetchedItemGameObject = generateItem(currentInventoryIndex);
-            nextItem = fetchedItemGameObject;
+            nextItem = generateItem(currentInventoryIndex);
             isRotating = true;
             time = 0f;
             directionIsRight = false;
@@ -126,8 +124,7 @@ public class InventoryUiController : MonoBehaviour
         {
             // Wraps forward: with 3 items index 2 becomes 0.
             currentInventoryIndex = (currentInventoryIndex + 1) % getGSC().currentInventory.Count;
-            GameObject fetchedItemGameObject = generateItem(currentInventoryIndex);
-            nextItem = fetchedItemGameObject;
+            nextItem = generateItem(currentInventoryIndex);
             isRotating = true;
             time = 0f;
             directionIsRight = true;
