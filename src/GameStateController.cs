@@ -153,9 +153,9 @@ public class GameStateController : MonoBehaviour
 
     public bool inventoryItemExists(string name)
     {
-        foreach (InventoryItem inventoryTest in availableInventoryItems)
+        foreach (InventoryItem inventoryItem in availableInventoryItems)
         {
-            if (inventoryTest.name == name)
+            if (inventoryItem.name == name)
             {
                 return true;
             }
